@@ -1,0 +1,115 @@
+using UnityEngine;
+
+/// <summary>
+/// Tracks trap and safe tile runs and the timing interval used for tile generation.
+/// </summary>
+public class GameStats
+{
+    private static int score;
+    private static readonly int hardScore = 100;
+    private static readonly float easyMinInterval = 3.0f;
+    private static readonly float easyMaxInterval = 4.2f;
+    private static readonly float hardMinInterval = 2.75f;
+    private static readonly float hardMaxInterval = 3.0f;
+    private static bool safeTile;
+    private static int tileCount;
+    private static int totalTileCount;
+    private static readonly int easyStaticIntervalChance = 100;
+    private static readonly int hardStaticIntervalChance = 10;
+    private static bool staticInterval;
+    private static float interval;
+    private static readonly int easyConsecutiveChance = 100;
+    private static readonly int hardConsecutiveChance = 10;
+    private static bool consecutive;
+    private static readonly int minSafeTile = 1;
+    private static readonly int maxSafeTile = 1;
+    private static readonly int minTrapTile = 1;
+    private static readonly int maxTrapTile = 4;
+
+    public static void Start()
+    {
+        score = 0;
+        safeTile = true;
+        tileCount = 0;
+        totalTileCount = 0;
+        staticInterval = false;
+        consecutive = false;
+    }
+
+    public static float GetInterval()
+    {
+        if (!staticInterval)
+        {
+            // score / hardScore is integer division, so the factor is 0 below 100. The range is
+            // then 2.75 to 3.0; at 100 to 199 it becomes 3.0 to 4.2.
+            float min = score / hardScore * (easyMinInterval - hardMinInterval) + hardMinInterval;
+            float max = score / hardScore * (easyMaxInterval - hardMaxInterval) + hardMaxInterval;
+            return RandomModule.Range(min, max);
+        }
+        else
+        {
+            return interval;
+        }
+
+    }
+
+    public static float GetStartingTime()
+    {
+        // The counts are ints, so (totalTileCount - tileCount) / totalTileCount divides as
+        // integers before being scaled by interval.
+        return !consecutive ? 
+            RandomModule.Range(0, interval) : 
+            (totalTileCount - tileCount) / totalTileCount * interval;
+    }
+
+    public static void NextTile()
+    {
+        // tileCount starts at 0, so the first call always generates a new run.
+        tileCount--;
+
+        if (tileCount <= 0)
+        {
+            if (safeTile)
+            {
+                // The flag still holds the old state here, so a run that follows safe tiles is
+                // drawn from the trap range.
+                totalTileCount = RandomModule.Range(minTrapTile, maxTrapTile);
+            }
+            else
+            {
+                totalTileCount = RandomModule.Range(minSafeTile, maxSafeTile);
+            }
+
+            tileCount = totalTileCount;
+            // Flips after the count is chosen, so IsSafeTile is false while a trap run is active.
+            safeTile = !safeTile;
+
+            // Static interval between tiles.
+            int staticChance = score / hardScore * (easyStaticIntervalChance - hardStaticIntervalChance) + hardStaticIntervalChance;
+            staticInterval = RandomModule.Range(1, 100) <= staticChance;
+            
+            // Consecutive or random starting time.
+            int consecutiveChance = score / hardScore * (easyConsecutiveChance - hardConsecutiveChance) + hardConsecutiveChance;       
+            consecutive = RandomModule.Range(1, 100) <= consecutiveChance;
+
+            if (staticInterval)
+            {
+                // The operands are reversed from GetInterval, so below 100 this range is 3.0 to
+                // 4.2.
+                float min = score / hardScore * (hardMinInterval - easyMinInterval) + easyMinInterval;
+                float max = score / hardScore * (hardMaxInterval - easyMaxInterval) + easyMaxInterval;
+                interval = RandomModule.Range(min, max);
+            }
+        }
+    }
+
+    public static bool IsSafeTile()
+    {
+        return safeTile;
+    }
+
+    public static bool IsConsecutive()
+    {
+        return consecutive;
+    }
+}
