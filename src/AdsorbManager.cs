@@ -26,32 +26,32 @@ public class AdsorbManager : MonoBehaviour
 	void OnEnable()
 	{
 		// Unregister our Adsorb helper ad handler delegates.
-		AdsorbEvents.adsorbOnHelperRewardedAdReady -= this.AdsorbOnHelperRewardedAdReady;
-		AdsorbEvents.adsorbOnHelperRewardedAdUnavailable -= this.AdsorbOnHelperRewardedAdUnavailable;
-		AdsorbEvents.adsorbOnHelperRewardedAdDismissed -= this.AdsorbOnHelperRewardedAdDismissed;
-		AdsorbEvents.adsorbOnHelperRewardedAdFailed -= this.AdsorbOnHelperRewardedAdFailed;
-		AdsorbEvents.adsorbOnHelperRewardGranted -= this.AdsorbOnHelperRewardGranted;
+		AdsorbEvents.adsorbOnHelperRewardedAdReady -= AdsorbOnHelperRewardedAdReady;
+		AdsorbEvents.adsorbOnHelperRewardedAdUnavailable -= AdsorbOnHelperRewardedAdUnavailable;
+		AdsorbEvents.adsorbOnHelperRewardedAdDismissed -= AdsorbOnHelperRewardedAdDismissed;
+		AdsorbEvents.adsorbOnHelperRewardedAdFailed -= AdsorbOnHelperRewardedAdFailed;
+		AdsorbEvents.adsorbOnHelperRewardGranted -= AdsorbOnHelperRewardGranted;
 
 		// Unregister our Adsorb neutral ad handler delegates.
-		AdsorbEvents.adsorbOnNeutralRewardedAdReady -= this.AdsorbOnNeutralRewardedAdReady;
-		AdsorbEvents.adsorbOnNeutralRewardedAdUnavailable -= this.AdsorbOnNeutralRewardedAdUnavailable;
-		AdsorbEvents.adsorbOnNeutralRewardedAdDismissed -= this.AdsorbOnNeutralRewardedAdDismissed;
-		AdsorbEvents.adsorbOnNeutralRewardedAdFailed -= this.AdsorbOnNeutralRewardedAdFailed;
-		AdsorbEvents.adsorbOnNeutralRewardGranted -= this.AdsorbOnNeutralRewardGranted;
+		AdsorbEvents.adsorbOnNeutralRewardedAdReady -= AdsorbOnNeutralRewardedAdReady;
+		AdsorbEvents.adsorbOnNeutralRewardedAdUnavailable -= AdsorbOnNeutralRewardedAdUnavailable;
+		AdsorbEvents.adsorbOnNeutralRewardedAdDismissed -= AdsorbOnNeutralRewardedAdDismissed;
+		AdsorbEvents.adsorbOnNeutralRewardedAdFailed -= AdsorbOnNeutralRewardedAdFailed;
+		AdsorbEvents.adsorbOnNeutralRewardGranted -= AdsorbOnNeutralRewardGranted;
 
 		// Register our Adsorb helper ad handler delegates.
-		AdsorbEvents.adsorbOnHelperRewardedAdReady += this.AdsorbOnHelperRewardedAdReady;
-		AdsorbEvents.adsorbOnHelperRewardedAdUnavailable += this.AdsorbOnHelperRewardedAdUnavailable;
-		AdsorbEvents.adsorbOnHelperRewardedAdDismissed += this.AdsorbOnHelperRewardedAdDismissed;
-		AdsorbEvents.adsorbOnHelperRewardedAdFailed += this.AdsorbOnHelperRewardedAdFailed;
-		AdsorbEvents.adsorbOnHelperRewardGranted += this.AdsorbOnHelperRewardGranted;
+		AdsorbEvents.adsorbOnHelperRewardedAdReady += AdsorbOnHelperRewardedAdReady;
+		AdsorbEvents.adsorbOnHelperRewardedAdUnavailable += AdsorbOnHelperRewardedAdUnavailable;
+		AdsorbEvents.adsorbOnHelperRewardedAdDismissed += AdsorbOnHelperRewardedAdDismissed;
+		AdsorbEvents.adsorbOnHelperRewardedAdFailed += AdsorbOnHelperRewardedAdFailed;
+		AdsorbEvents.adsorbOnHelperRewardGranted += AdsorbOnHelperRewardGranted;
 
 		// Register our Adsorb neutral ad handler delegates.
-		AdsorbEvents.adsorbOnNeutralRewardedAdReady += this.AdsorbOnNeutralRewardedAdReady;
-		AdsorbEvents.adsorbOnNeutralRewardedAdUnavailable += this.AdsorbOnNeutralRewardedAdUnavailable;
-		AdsorbEvents.adsorbOnNeutralRewardedAdDismissed += this.AdsorbOnNeutralRewardedAdDismissed;
-		AdsorbEvents.adsorbOnNeutralRewardedAdFailed += this.AdsorbOnNeutralRewardedAdFailed;
-		AdsorbEvents.adsorbOnNeutralRewardGranted += this.AdsorbOnNeutralRewardGranted;
+		AdsorbEvents.adsorbOnNeutralRewardedAdReady += AdsorbOnNeutralRewardedAdReady;
+		AdsorbEvents.adsorbOnNeutralRewardedAdUnavailable += AdsorbOnNeutralRewardedAdUnavailable;
+		AdsorbEvents.adsorbOnNeutralRewardedAdDismissed += AdsorbOnNeutralRewardedAdDismissed;
+		AdsorbEvents.adsorbOnNeutralRewardedAdFailed += AdsorbOnNeutralRewardedAdFailed;
+		AdsorbEvents.adsorbOnNeutralRewardGranted += AdsorbOnNeutralRewardGranted;
 
 		// Tell Adsorb Ads we are on a game screen.
 		AdsorbAds.EnterGameScreen("main_menu", false);

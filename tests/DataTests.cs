@@ -1,0 +1,35 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class DataTests
+{
+    [Fact]
+    public void SaveWritesEveryFieldToThePrefsFileAndLoadReadsItBack()
+    {
+        PlayerPrefs.path = Path.GetTempFileName();
+        Data.New();
+        Data.AddCoin(1234);
+        Data.SubmitScore(77);
+        Data.UnlockChar(5);
+        Data.SelectChar(5);
+        Data.PurchasePremium();
+        Data.ResetNextLuckyChanceTime();
+        var luckyTime = Data.GetNextLuckyChanceTime();
+        Data.Save();
+
+        var copy = Path.GetTempFileName();
+        File.Copy(PlayerPrefs.path, copy, true);
+        PlayerPrefs.path = copy;
+        Data.New();
+        Assert.True(Data.HasSaveData());
+        Data.Load();
+
+        Assert.Equal(1234, Data.GetCoin());
+        Assert.Equal(77, Data.GetScore());
+        Assert.Equal(5, Data.GetSelectedChar());
+        Assert.True(Data.IsPremiumPurchased());
+        Assert.Equal(luckyTime, Data.GetNextLuckyChanceTime());
+        for (int i = 0; i <= Data.totalChar; i++) Assert.Equal(i <= 1 || i == 5, Data.CharUnlocked(i));
+    }
+}

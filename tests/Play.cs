@@ -1,0 +1,40 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Starts the example host's scenes afresh for a test and drives them as the host does.</summary>
+public static class Play
+{
+    public static readonly List<string> output = new List<string>();
+
+    public static void Start(string scene = "TitleScreen", string readyAds = "helper,neutral")
+    {
+        PlayerPrefs.path = System.IO.Path.GetTempFileName();
+        Data.New();
+        Data.Save();
+        Audio.muteBgm = Audio.muteSfx = false;
+        AdsorbAds.ready = readyAds;
+        output.Clear();
+        Engine.output = output.Add;
+        Scenes.Register();
+        Engine.Reset();
+        Engine.LoadScene(scene);
+    }
+
+    public static void Do(params string[] commands)
+    {
+        foreach (var command in commands) Program.Execute(command);
+    }
+
+    public static T Get<T>(string path) where T : Component
+    {
+        return Program.Find(path).GetComponent<T>();
+    }
+
+    public static string Text(string path)
+    {
+        return Get<UnityEngine.UI.Text>(path).text;
+    }
+}
