@@ -416,7 +416,7 @@ public class CharPage : MonoBehaviour {
 
 		charPreviewList[index] = Instantiate(charPreviewPrefab) as GameObject;
 		charPreviewList[index].transform.SetParent(transform, false);
-		charPreviewList[index].transform.position = position;
+		charPreviewList[index].transform.position = GetPosition(index - currentCharId);
 		charPreviewList[index].transform.localScale = scale;
 		charPreviewList[index].GetComponent<CharPreview>().Set(index);
 

@@ -84,6 +84,7 @@ public class Game : MonoBehaviour
 
         // Initializes the game.
         canvas = GameObject.Find("Canvas").GetComponent<Canvas>();
+        GameStats.Start();
         theme = Instantiate(themePrefabs[setId]) as GameObject;
         background1 = theme.transform.FindChild("Background1").GetComponent<Background1>();
         topPlatform = theme.transform.FindChild("TopPlatform").GetComponent<TopPlatform>();

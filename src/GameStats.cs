@@ -55,11 +55,10 @@ public class GameStats
 
     public static float GetStartingTime()
     {
-        // The counts are ints, so (totalTileCount - tileCount) / totalTileCount divides as
-        // integers before being scaled by interval.
+        // A consecutive run spreads its traps' starting times across the interval, one after another.
         return !consecutive ? 
             RandomModule.Range(0, interval) : 
-            (totalTileCount - tileCount) / totalTileCount * interval;
+            (float)(totalTileCount - tileCount) / totalTileCount * interval;
     }
 
     public static void NextTile()

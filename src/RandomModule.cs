@@ -10,8 +10,8 @@ public class RandomModule : MonoBehaviour
 
     public static float Range(float min, float max)
     {
-        // The float version adds 1 to max as well, so Range(0f, 1f) can return up to 2.
-        return UnityEngine.Random.Range(min, max + 1);
+        // The float version of UnityEngine.Random.Range already includes max.
+        return UnityEngine.Random.Range(min, max);
     }
 
     public static int Percentage()
