@@ -51,7 +51,7 @@ public static class Program
                 });
                 break;
             case "release":
-                var released = Find(argument);
+                var released = Find(argument, false);
                 Engine.Step(() =>
                 {
                     foreach (var handler in released.components.OfType<IPointerUpHandler>().ToArray()) handler.OnPointerUp(new PointerEventData());
@@ -79,18 +79,21 @@ public static class Program
         }
     }
 
-    /// <summary>The first active scene object whose name, and its parents' names, end with the path.</summary>
-    public static GameObject Find(string path)
+    /// <summary>
+    /// The first active scene object whose name, and its parents' names, end with the path. A
+    /// release also reaches a pressed button that has been hidden since.
+    /// </summary>
+    public static GameObject Find(string path, bool activeOnly = true)
     {
         var names = path.Split('/');
-        foreach (var go in Engine.SceneObjects())
+        foreach (var go in Engine.SceneObjects(activeOnly))
         {
             var at = go.transform;
             int i = names.Length - 1;
             while (i >= 0 && at != null && at.gameObject.name == names[i]) { at = at.parent; i--; }
             if (i < 0) return go;
         }
-        throw new System.InvalidOperationException("no active object " + path);
+        throw new System.InvalidOperationException("no " + (activeOnly ? "active " : string.Empty) + "object " + path);
     }
 
     /// <summary>Prints the active objects as a tree; a run of plain siblings of one name is one line.</summary>

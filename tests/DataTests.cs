@@ -1,3 +1,4 @@
+using System.Linq;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -31,5 +32,18 @@ public class DataTests
         Assert.True(Data.IsPremiumPurchased());
         Assert.Equal(luckyTime, Data.GetNextLuckyChanceTime());
         for (int i = 0; i <= Data.totalChar; i++) Assert.Equal(i <= 1 || i == 5, Data.CharUnlocked(i));
+    }
+}
+
+public class RandomCharTests
+{
+    [Fact]
+    public void TheRandomCharacterIsDrawnFromTheUnlockedOnesOnly()
+    {
+        Data.New();
+        Data.UnlockChar(9);
+        var drawn = new System.Collections.Generic.HashSet<int>();
+        for (int i = 0; i < 200; i++) drawn.Add(Data.GetRandomChar());
+        Assert.Equal(new[] { 1, 9 }, drawn.OrderBy(id => id));
     }
 }

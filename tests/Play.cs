@@ -33,6 +33,13 @@ public static class Play
         return Program.Find(path).GetComponent<T>();
     }
 
+    /// <summary>The first component of that type in the running scene.</summary>
+    public static T Find<T>() where T : Component
+    {
+        foreach (var go in Engine.SceneObjects()) if (go.GetComponent<T>() != null) return go.GetComponent<T>();
+        return null;
+    }
+
     public static string Text(string path)
     {
         return Get<UnityEngine.UI.Text>(path).text;

@@ -72,4 +72,70 @@ public class TileRulesTests
         var terrain = Program.Find("Terrain").transform;
         return Enumerable.Range(0, terrain.childCount).Select(i => terrain.GetChild(i).GetComponent<Tile>()).ToList();
     }
+
+    [Fact]
+    public void TerrainSortsEachNewTileAboveTheLastGivesEdgesTheirSpritesAndActivatesBridges()
+    {
+        int edges = 0;
+        for (int run = 0; run < 15; run++)
+        {
+            Play.Start("Game");
+            var tiles = Terrain();
+            for (int i = 2; i < tiles.Count - 1; i++)
+            {
+                Assert.Equal(tiles[i - 1].GetComponent<SpriteRenderer>().sortingOrder + 1, tiles[i].GetComponent<SpriteRenderer>().sortingOrder);
+                var type = tiles[i].GetTileType();
+                var gap = new[] { Tile.Type.Bridge, Tile.Type.Empty };
+                int expected = type == Tile.Type.Bridge ? 2 : gap.Contains(tiles[i - 1].GetTileType()) ? 0 : gap.Contains(tiles[i + 1].GetTileType()) ? 1 : -1;
+                Assert.Equal(expected, System.Array.IndexOf(tiles[i].GetComponent<MultiSprite>().sprites, tiles[i].GetComponent<SpriteRenderer>().sprite));
+                if (expected == 0 || expected == 1) edges++;
+            }
+        }
+        Assert.True(edges > 0);
+
+        var terrain = Play.Find<Terrain>();
+        while (terrain.GetCurrentTile().GetTileType() != Tile.Type.Bridge) terrain.NextTile();
+        Assert.True(terrain.GetCurrentTile().GetComponent<Animator>().enabled);
+    }
+
+    [Fact]
+    public void EachTileTypeSetsItsTrapAndItsCycle()
+    {
+        Play.Start("Game");
+        var prefab = Play.Find<Terrain>().tilePrefab;
+        var tiles = new Dictionary<Tile.Type, Tile>();
+        foreach (Tile.Type type in System.Enum.GetValues(typeof(Tile.Type)))
+        {
+            tiles[type] = Object.Instantiate(prefab).GetComponent<Tile>();
+            tiles[type].Set(type, 0.1f, 3f);
+        }
+        System.Func<Tile.Type, string, bool> shown = (type, child) => tiles[type].transform.FindChild(child) != null && tiles[type].transform.FindChild(child).gameObject.activeSelf;
+        System.Func<Tile.Type, bool> running = type => tiles[type].transform.FindChild(type.ToString()).GetComponent<Animator>().enabled;
+        Assert.True(shown(Tile.Type.Thorn, "Thorn") && !shown(Tile.Type.Thorn, "Stomper"));
+        Assert.True(shown(Tile.Type.Stomper, "Stomper") && !shown(Tile.Type.Stomper, "Thorn"));
+        Assert.False(shown(Tile.Type.Normal, "Thorn") || shown(Tile.Type.Normal, "Stomper"));
+        Assert.Equal(2, tiles[Tile.Type.Bridge].GetComponent<MultiSprite>().GetSprite());
+        Assert.Null(tiles[Tile.Type.Empty].GetComponent<SpriteRenderer>().sprite);
+        tiles[Tile.Type.Bridge].ActivateBridge();
+
+        Play.Do("wait 0.2");
+        Assert.True(running(Tile.Type.Thorn) && shown(Tile.Type.Thorn, "IconWarning"));
+        Assert.True(running(Tile.Type.Stomper) && !shown(Tile.Type.Stomper, "IconWarning"));
+        Assert.False(tiles.Values.Any(tile => tile.TrapIsActive()));
+        Play.Do("wait 0.5");
+        Assert.True(tiles[Tile.Type.Stomper].TrapIsActive());
+        Assert.False(tiles[Tile.Type.Bridge].TrapIsActive());
+        float bridgeY = tiles[Tile.Type.Bridge].transform.position.y;
+        Play.Do("wait 0.3");
+        Assert.True(tiles[Tile.Type.Thorn].TrapIsActive());
+        Assert.False(shown(Tile.Type.Thorn, "IconWarning"));
+        Assert.True(tiles[Tile.Type.Bridge].TrapIsActive());
+        Play.Do("wait 0.7");
+        Assert.False(tiles[Tile.Type.Thorn].TrapIsActive() || tiles[Tile.Type.Stomper].TrapIsActive());
+        Assert.False(running(Tile.Type.Thorn) || running(Tile.Type.Stomper));
+        Assert.Equal(bridgeY - 4f, tiles[Tile.Type.Bridge].transform.position.y, 3);
+        Play.Do("wait 1.6");
+        Assert.True(running(Tile.Type.Thorn) && running(Tile.Type.Stomper));
+        Assert.False(tiles[Tile.Type.Normal].TrapIsActive() || tiles[Tile.Type.Empty].TrapIsActive());
+    }
 }
