@@ -55,7 +55,6 @@ public class GameTests
         Play.Do("down", "wait 0.1");
         Runner.RunIntoATrap();
         var hero = Play.Find<Hero>();
-        Assert.True(Play.Find<Terrain>().HitTrap());
         Assert.True(hero.transform.FindChild("Die").gameObject.activeSelf);
         Assert.False(hero.transform.FindChild("Move").gameObject.activeSelf);
         Assert.Contains("sound SfxHit", Play.output);

@@ -77,7 +77,8 @@ public class TileRulesTests
     public void TerrainSortsEachNewTileAboveTheLastGivesEdgesTheirSpritesAndActivatesBridges()
     {
         int edges = 0;
-        for (int run = 0; run < 15; run++)
+        bool bridgeActivated = false;
+        for (int run = 0; run < 100 && (run < 15 || !bridgeActivated); run++)
         {
             Play.Start("Game");
             var tiles = Terrain();
@@ -90,12 +91,14 @@ public class TileRulesTests
                 Assert.Equal(expected, System.Array.IndexOf(tiles[i].GetComponent<MultiSprite>().sprites, tiles[i].GetComponent<SpriteRenderer>().sprite));
                 if (expected == 0 || expected == 1) edges++;
             }
+            var terrain = Play.Find<Terrain>();
+            if (bridgeActivated || !tiles.Any(tile => tile.GetTileType() == Tile.Type.Bridge)) continue;
+            while (terrain.GetCurrentTile().GetTileType() != Tile.Type.Bridge) terrain.NextTile();
+            bridgeActivated = terrain.GetCurrentTile().GetComponent<Animator>().enabled;
+            Assert.True(bridgeActivated);
         }
         Assert.True(edges > 0);
-
-        var terrain = Play.Find<Terrain>();
-        while (terrain.GetCurrentTile().GetTileType() != Tile.Type.Bridge) terrain.NextTile();
-        Assert.True(terrain.GetCurrentTile().GetComponent<Animator>().enabled);
+        Assert.True(bridgeActivated);
     }
 
     [Fact]
