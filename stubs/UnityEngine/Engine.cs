@@ -67,6 +67,7 @@ namespace UnityEngine
             pendingScene = null;
             quit = false;
             Input.SetMouseButton(false);
+            Input.EndFrame();
         }
 
         /// <summary>Runs one frame; the host's input, if any, is handled before Update.</summary>
