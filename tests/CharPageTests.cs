@@ -69,9 +69,7 @@ public class CharPageTests
 
         Play.Do("click ButtonSelect", "wait 0.1");
         Assert.Null(GameObject.Find("CharPage"));
-        PlayerPrefs.path = PlayerPrefs.path + ".copy";
-        System.IO.File.Copy(PlayerPrefs.path.Replace(".copy", string.Empty), PlayerPrefs.path);
-        Data.Load();
+        Play.LoadSave();
         Assert.Equal(2, Data.GetSelectedChar());
         Assert.True(Data.CharUnlocked(2));
         Assert.Equal(50, Data.GetCoin());

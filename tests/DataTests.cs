@@ -19,12 +19,9 @@ public class DataTests
         var luckyTime = Data.GetNextLuckyChanceTime();
         Data.Save();
 
-        var copy = Path.GetTempFileName();
-        File.Copy(PlayerPrefs.path, copy, true);
-        PlayerPrefs.path = copy;
         Data.New();
+        Play.LoadSave();
         Assert.True(Data.HasSaveData());
-        Data.Load();
 
         Assert.Equal(1234, Data.GetCoin());
         Assert.Equal(77, Data.GetScore());

@@ -23,6 +23,15 @@ public static class Play
         Engine.LoadScene(scene);
     }
 
+    /// <summary>Reads the save back from a copy of the prefs file, so what Data holds comes from disk.</summary>
+    public static void LoadSave()
+    {
+        string copy = System.IO.Path.GetTempFileName();
+        System.IO.File.Copy(PlayerPrefs.path, copy, true);
+        PlayerPrefs.path = copy;
+        Data.Load();
+    }
+
     public static void Do(params string[] commands)
     {
         foreach (var command in commands) Program.Execute(command);

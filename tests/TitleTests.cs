@@ -104,10 +104,7 @@ public class TitleTests
         Assert.False(Play.Get<UnityEngine.UI.Button>("ButtonLuckyChance").interactable);
         Assert.Matches(new Regex("^01:(29|30):[0-5][0-9]$"), Play.Text("ButtonLuckyChance/TextTime"));
 
-        string saved = Path.GetTempFileName();
-        File.Copy(PlayerPrefs.path, saved, true);
-        PlayerPrefs.path = saved;
-        Data.Load();
+        Play.LoadSave();
         Assert.True(Data.GetNextLuckyChanceTime() > System.DateTime.Now.AddHours(1.4));
     }
 
