@@ -72,34 +72,36 @@ namespace UnityEngine
 
         public static void DeleteAll()
         {
-            Get(string.Empty);
+            Load();
             values.Clear();
             Write();
         }
 
+        /// <summary>Reads the file once for each path it is set to.</summary>
+        private static void Load()
+        {
+            if (loadedPath == path) return;
+            loadedPath = path;
+            values.Clear();
+            if (!File.Exists(path)) return;
+            foreach (var line in File.ReadAllLines(path))
+            {
+                var parts = line.Split('\t');
+                if (parts[0] == "i") values[parts[1]] = int.Parse(parts[2], CultureInfo.InvariantCulture);
+                else if (parts[0] == "f") values[parts[1]] = float.Parse(parts[2], CultureInfo.InvariantCulture);
+                else values[parts[1]] = parts[2];
+            }
+        }
+
         private static object Get(string key)
         {
-            if (loadedPath != path)
-            {
-                loadedPath = path;
-                values.Clear();
-                if (File.Exists(path))
-                {
-                    foreach (var line in File.ReadAllLines(path))
-                    {
-                        var parts = line.Split('\t');
-                        if (parts[0] == "i") values[parts[1]] = int.Parse(parts[2], CultureInfo.InvariantCulture);
-                        else if (parts[0] == "f") values[parts[1]] = float.Parse(parts[2], CultureInfo.InvariantCulture);
-                        else values[parts[1]] = parts[2];
-                    }
-                }
-            }
+            Load();
             return values.TryGetValue(key, out var found) ? found : null;
         }
 
         private static void Set(string key, object value)
         {
-            Get(key);
+            Load();
             values[key] = value;
             Write();
         }
