@@ -11,7 +11,7 @@ public class CharPage : MonoBehaviour {
     public GameObject premiumUnlockedPagePrefab;
     public GameObject effectBlinkPrefab;
 
-    float cameraHalfWidth = Camera.main.orthographicSize * Camera.main.aspect * 100f;
+    float cameraHalfWidth;
 
 	GameObject[] charPreviewList;
 	int currentCharId;
@@ -24,6 +24,7 @@ public class CharPage : MonoBehaviour {
 	int totalChar;
 
 	void Awake () {
+		cameraHalfWidth = Camera.main.orthographicSize * Camera.main.aspect * 100f;
 		currentCharId = Data.GetSelectedChar ();
 		// totalChar is the highest index the carousel can reach. Without premium, the last three
 		// indices (Data.totalChar-2 through Data.totalChar) are hidden, so browsing stops three
@@ -306,7 +307,12 @@ public class CharPage : MonoBehaviour {
 			for (int i = Data.totalChar - 2; i <= Data.totalChar; i++) {
 				charPreviewList[i].SetActive(true);
 				charPreviewList[i].transform.position = GetPosition(i - currentCharId);
+				charPreviewList[i].transform.localScale = GetScale(i - currentCharId);
 				charPreviewList[i].GetComponent<CanvasGroup>().alpha = 1f;
+				// The same edge test as in AddChar.
+				if (Mathf.Abs(GetPosition(i - currentCharId).x * 100f) + 325f * GetScale(i - currentCharId).x > cameraHalfWidth) {
+					charPreviewList[i].GetComponent<CanvasGroup>().alpha = 0f;
+				}
 				Data.UnlockChar(i);
 				charPreviewList[i].GetComponent<CharPreview> ().SetStatus ();
 			}

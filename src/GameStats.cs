@@ -40,10 +40,10 @@ public class GameStats
     {
         if (!staticInterval)
         {
-            // score / hardScore is integer division, so the factor is 0 below 100. The range is
-            // then 2.75 to 3.0; at 100 to 199 it becomes 3.0 to 4.2.
-            float min = score / hardScore * (easyMinInterval - hardMinInterval) + hardMinInterval;
-            float max = score / hardScore * (easyMaxInterval - hardMaxInterval) + hardMaxInterval;
+            // The range goes from the easy 3.0 to 4.2 at score 0 to the hard 2.75 to 3.0 at
+            // hardScore and stays there.
+            float min = Mathf.Clamp01((float)score / hardScore) * (hardMinInterval - easyMinInterval) + easyMinInterval;
+            float max = Mathf.Clamp01((float)score / hardScore) * (hardMaxInterval - easyMaxInterval) + easyMaxInterval;
             return RandomModule.Range(min, max);
         }
         else
@@ -84,20 +84,24 @@ public class GameStats
             safeTile = !safeTile;
 
             // Static interval between tiles.
-            int staticChance = score / hardScore * (easyStaticIntervalChance - hardStaticIntervalChance) + hardStaticIntervalChance;
+            int staticChance = score * (easyStaticIntervalChance - hardStaticIntervalChance) / hardScore + hardStaticIntervalChance;
             staticInterval = RandomModule.Range(1, 100) <= staticChance;
             
             // Consecutive or random starting time.
-            int consecutiveChance = score / hardScore * (easyConsecutiveChance - hardConsecutiveChance) + hardConsecutiveChance;       
+            int consecutiveChance = score * (easyConsecutiveChance - hardConsecutiveChance) / hardScore + hardConsecutiveChance;       
             consecutive = RandomModule.Range(1, 100) <= consecutiveChance;
 
             if (staticInterval)
             {
-                // The operands are reversed from GetInterval, so below 100 this range is 3.0 to
-                // 4.2.
-                float min = score / hardScore * (hardMinInterval - easyMinInterval) + easyMinInterval;
-                float max = score / hardScore * (hardMaxInterval - easyMaxInterval) + easyMaxInterval;
+                // The same range as GetInterval: 3.0 to 4.2 at score 0.
+                float min = Mathf.Clamp01((float)score / hardScore) * (hardMinInterval - easyMinInterval) + easyMinInterval;
+                float max = Mathf.Clamp01((float)score / hardScore) * (hardMaxInterval - easyMaxInterval) + easyMaxInterval;
                 interval = RandomModule.Range(min, max);
+            }
+            else
+            {
+                // A random-interval run spreads its starting times over an interval of its range.
+                interval = GetInterval();
             }
         }
     }

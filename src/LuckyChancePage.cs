@@ -53,7 +53,7 @@ public class LuckyChancePage : MonoBehaviour
                 }, {
     				"time", 0.5f
                 }, {
-    				"easing", iTween.EaseType.linear
+    				"easetype", iTween.EaseType.linear
                 } });
             // This is scheduled once per card, so ScaleUpAll runs three times; the repeated tweens
             // go to the same target.
@@ -71,7 +71,7 @@ public class LuckyChancePage : MonoBehaviour
                 }, {
     				"time", 0.5f
                 }, {
-    				"easing", iTween.EaseType.linear
+    				"easetype", iTween.EaseType.linear
                 } });
         }
     }
@@ -88,7 +88,7 @@ public class LuckyChancePage : MonoBehaviour
                 }, {
     				"time", 0.5f
                 }, {
-    				"easing", iTween.EaseType.linear
+    				"easetype", iTween.EaseType.linear
                 } });
         Invoke("ScaleUpSelected", 0.5f);
         Audio.PlaySfx("SfxCard");
@@ -101,7 +101,7 @@ public class LuckyChancePage : MonoBehaviour
                 }, {
     				"time", 0.5f
                 }, {
-    				"easing", iTween.EaseType.linear
+    				"easetype", iTween.EaseType.linear
                 } });
         // The new face is set as the card starts growing back from zero width, so the swap can't
         // be seen.
@@ -144,7 +144,7 @@ public class LuckyChancePage : MonoBehaviour
                 }, {
 				"time", 0.5f
                 }, {
-				"easing", iTween.EaseType.linear
+				"easetype", iTween.EaseType.linear
                 } });
         GameObject card3 = cardList[2];
         iTween.MoveTo(card3, new Hashtable() { {
@@ -152,7 +152,7 @@ public class LuckyChancePage : MonoBehaviour
                 }, {
 				"time", 0.5f
                 }, {
-				"easing", iTween.EaseType.linear
+				"easetype", iTween.EaseType.linear
                 } });
         for (var x = 0; x < cardList.Length; x++) {
             GameObject card = cardList[x];
@@ -161,7 +161,7 @@ public class LuckyChancePage : MonoBehaviour
                 }, {
     				"time", 0.5f
                 }, {
-    				"easing", iTween.EaseType.linear
+    				"easetype", iTween.EaseType.linear
                 } });
         }
     }
@@ -174,7 +174,7 @@ public class LuckyChancePage : MonoBehaviour
                 }, {
     				"time", 0.5f
                 }, {
-    				"easing", iTween.EaseType.linear
+    				"easetype", iTween.EaseType.linear
                 } });
         GameObject card3 = cardList[2];
         iTween.MoveTo(card3, new Hashtable() { {
@@ -182,7 +182,7 @@ public class LuckyChancePage : MonoBehaviour
                 }, {
     				"time", 0.5f
                 }, {
-    				"easing", iTween.EaseType.linear
+    				"easetype", iTween.EaseType.linear
                 } });
         for (var x = 0; x < cardList.Length; x++) {
             GameObject card = cardList[x];
@@ -191,7 +191,7 @@ public class LuckyChancePage : MonoBehaviour
                 }, {
     				"time", 0.5f
                 }, {
-    				"easing", iTween.EaseType.linear
+    				"easetype", iTween.EaseType.linear
                 } });
         }
     }

@@ -153,6 +153,6 @@ public class CharPageTests
         Assert.True(Data.IsPremiumPurchased());
         Assert.True(Data.CharUnlocked(25) && Data.CharUnlocked(26) && Data.CharUnlocked(27));
         Assert.True(Preview(25).activeSelf);
-        Assert.Equal(1f, Preview(25).GetComponent<CanvasGroup>().alpha);
+        Assert.Equal(0f, Preview(25).GetComponent<CanvasGroup>().alpha);
     }
 }

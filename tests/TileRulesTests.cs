@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -39,19 +40,30 @@ public class TileRulesTests
     }
 
     [Fact]
-    public void GameStatsIntervalsStayInTheirRangesAndConsecutiveTrapsStartOneAfterAnother()
+    public void GameStatsIntervalsStayInTheEasyRangeAtScore0AndEveryRunSpreadsItsTraps()
     {
         GameStats.Start();
         bool spread = false;
         for (int i = 0; i < 20000; i++)
         {
             GameStats.NextTile();
-            Assert.InRange(GameStats.GetInterval(), 2.75f, 4.2f);
+            Assert.InRange(GameStats.GetInterval(), 3.0f, 4.2f);
             float start = GameStats.GetStartingTime();
             Assert.InRange(start, 0f, 4.2f);
             spread |= GameStats.IsConsecutive() && start > 0f;
         }
         Assert.True(spread);
+
+        // On a fresh start no run has set an interval yet; a random-interval run still draws its
+        // traps' starting times from one.
+        var interval = typeof(GameStats).GetField("interval", BindingFlags.NonPublic | BindingFlags.Static);
+        for (int i = 0; i < 50; i++)
+        {
+            interval.SetValue(null, 0f);
+            GameStats.Start();
+            GameStats.NextTile();
+            if (!GameStats.IsConsecutive()) Assert.True(GameStats.GetStartingTime() > 0f);
+        }
     }
 
     [Fact]

@@ -18,11 +18,14 @@ namespace UnityEngine
         public float orthographicSize = 5f;
         public float aspect = 16f / 9f;
 
-        /// <summary>The running scene's camera.</summary>
+        /// <summary>The running scene's camera. Like the engine, refuses a call from a MonoBehaviour's
+        /// constructor or field initializer.</summary>
         public static Camera main
         {
             get
             {
+                if (new System.Diagnostics.StackTrace().GetFrames().Any(f => f.GetMethod() is System.Reflection.ConstructorInfo && typeof(MonoBehaviour).IsAssignableFrom(f.GetMethod().DeclaringType)))
+                    throw new System.InvalidOperationException("Camera.main is not allowed in a MonoBehaviour constructor or field initializer; call it in Awake or Start");
                 foreach (var go in Engine.SceneObjects())
                 {
                     var camera = go.GetComponent<Camera>();

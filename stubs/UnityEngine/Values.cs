@@ -41,6 +41,7 @@ namespace UnityEngine
     public static class Mathf
     {
         public static float Abs(float f) { return System.Math.Abs(f); }
+        public static float Clamp01(float value) { return System.Math.Clamp(value, 0f, 1f); }
     }
 
     public static class Random
