@@ -24,7 +24,7 @@ namespace UnityEngine
         {
             get
             {
-                if (new System.Diagnostics.StackTrace().GetFrames().Any(f => f.GetMethod() is System.Reflection.ConstructorInfo && typeof(MonoBehaviour).IsAssignableFrom(f.GetMethod().DeclaringType)))
+                if (Engine.constructing)
                     throw new System.InvalidOperationException("Camera.main is not allowed in a MonoBehaviour constructor or field initializer; call it in Awake or Start");
                 foreach (var go in Engine.SceneObjects())
                 {

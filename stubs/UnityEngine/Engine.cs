@@ -38,6 +38,16 @@ namespace UnityEngine
         internal static void RequestScene(string name) { pendingScene = name; }
         internal static void NextFrame(System.Action action) { nextFrame.Add(action); }
 
+        /// <summary>True while a component's constructor and field initializers run.</summary>
+        internal static bool constructing;
+
+        internal static Component Create(System.Type type)
+        {
+            constructing = true;
+            try { return (Component)System.Activator.CreateInstance(type, true); }
+            finally { constructing = false; }
+        }
+
         /// <summary>Takes an object built by the host out of the scene: a prefab gets no messages.</summary>
         public static GameObject Prefab(GameObject go)
         {
@@ -229,7 +239,7 @@ namespace UnityEngine
             foreach (var component in original.components)
             {
                 if (component is Transform) continue;
-                var made = (Component)System.Activator.CreateInstance(component.GetType(), true);
+                var made = Create(component.GetType());
                 made.gameObject = copy;
                 copy.components.Add(made);
                 map[component] = made;

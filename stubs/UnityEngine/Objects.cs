@@ -69,7 +69,7 @@ namespace UnityEngine
 
         public Component AddComponent(System.Type type)
         {
-            var component = (Component)System.Activator.CreateInstance(type, true);
+            var component = Engine.Create(type);
             component.gameObject = this;
             components.Add(component);
             if (activeInHierarchy) Engine.Activate(this);
